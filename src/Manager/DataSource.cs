@@ -551,7 +551,8 @@ namespace Manager.Model
                 {
                     Column2 = users.FirstOrDefault(x => x.Id == trip.UserId)?.FullName,
                     Column3 = trucks.FirstOrDefault(x => x.Id == trip.TruckId)?.Plate,
-                    Column4 = trip.StepId.ToString()
+                    Column4 = trip.StepId.ToString(),
+                    Index = trip.UserId
                 });
             }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -26,6 +27,7 @@ namespace Manager.View
             InitializeComponent();
             _main = new VewModel.Main();
             _main.CloseApp += (b, c) => Dispatcher.Invoke(Close);
+            _main.TrackLoaded += (b, track) => ShowTrack(track);
             DataContext = _main;
         }
 
@@ -44,6 +46,17 @@ namespace Manager.View
             _main.LoadRequestsCount();
             _main.LoadTasks();
             _main.LoadCheckCount();
+        }
+
+        private void ShowTrack(TrackInfo track)
+        {
+            mapView.Markers.Clear();
+            var route = track.Locations.Select(l => new PointLatLng(l.Point.Latitude, l.Point.Longitude)).ToList();
+            mapView.Markers.Add(new GMapRoute(route));
+            foreach (var stop in track.Stoppings ?? new List<Stopping>())
+                mapView.Markers.Add(new GMapMarker(new PointLatLng(stop.Position.Latitude, stop.Position.Longitude)));
+            mapView.Position = route[0];
+            InfoLabel.Content = $"Пройдено: {track.Distance} км";
         }
 
         private void SearchBoxLostFocus(object sender, RoutedEventArgs e)

@@ -1,0 +1,22 @@
+using System;
+using MySqlRequester;
+
+namespace Manager.Model.SqlTables {
+    [SqlNames("invoice_okep")]
+    public class InvoiceOkep : ISqlTable {
+        [SqlNames("id")]
+        public int Id { get; set; }
+
+        [SqlNames("client_id")]
+        public int ClientId { get; set; }
+
+        [SqlNames("number")]
+        public string Number { get; set; }
+
+        [SqlNames("date")]
+        public DateTime Date { get; set; }
+
+        [SqlNames("paid")]
+        public bool Paid { get; set; }
+    }
+}
