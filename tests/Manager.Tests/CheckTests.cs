@@ -57,11 +57,11 @@ namespace Manager.Tests
 
             var main = new Main();
             await main.LoadCheck(false);
-            Assert.Contains(main.CheckTableData, r => r.Index == fresh.Id);
-            Assert.DoesNotContain(main.CheckTableData, r => r.Index == waiting.Id);
+            Assert.Contains(main.CheckTableData, r => r.Column3 == fresh.Plate);
+            Assert.DoesNotContain(main.CheckTableData, r => r.Column3 == waiting.Plate);
 
             main.CheckShowMode(true);
-            Assert.Contains(main.CheckTableData, r => r.Index == waiting.Id);
+            Assert.Contains(main.CheckTableData, r => r.Column3 == waiting.Plate);
             Assert.All(main.CheckTableData, r => Assert.True(r.IsWait));
         }
     }

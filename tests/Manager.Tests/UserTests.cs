@@ -39,10 +39,11 @@ namespace Manager.Tests
         {
             var kept = AddUser();
             var deleted = AddUser();
-            Db.Server.Add(new UserDriver { UserId = kept.Id, DriverId = 1 });
-            Db.Server.Add(new UserDriver { UserId = deleted.Id, DriverId = 2 });
-            Db.Server.Add(new UserTruck { UserId = deleted.Id, TruckId = 3 });
-            Db.Server.Add(new UserTrailer { UserId = deleted.Id, TrailerId = 4 });
+            // Bound to no accreditation row that another test reads.
+            Db.Server.Add(new UserDriver { UserId = kept.Id, DriverId = -1 });
+            Db.Server.Add(new UserDriver { UserId = deleted.Id, DriverId = -2 });
+            Db.Server.Add(new UserTruck { UserId = deleted.Id, TruckId = -3 });
+            Db.Server.Add(new UserTrailer { UserId = deleted.Id, TrailerId = -4 });
             var source = new DataSource();
             var main = new Main { PageStepSize = 2 };
             await main.LoadUsersTable();
