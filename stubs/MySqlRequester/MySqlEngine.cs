@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
-using System.Reflection;
 using Npgsql;
 
 namespace MySqlRequester
