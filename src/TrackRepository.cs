@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Text.RegularExpressions;
 using System.Windows;
 using HttpRequester;
@@ -37,7 +38,7 @@ namespace Manager.Model
 
                 var trackInfo =
                     HttpJson.Get<TrackInfo>(
-                        $"http://tracking.example/api/smarttrack?request=abouttrack&serial={device}&dateBegin={from.ToString()}&dateEnd={to.ToString()}");
+                        $"{ConfigurationManager.AppSettings["TrackServer"]}api/smarttrack?request=abouttrack&serial={device}&dateBegin={from.ToString()}&dateEnd={to.ToString()}");
                 if (trackInfo == null || trackInfo.Locations.Count == 0)
                 {
                     MessageBox.Show("Маршрут за этот период не найден", "Не получилось...",
@@ -63,7 +64,7 @@ namespace Manager.Model
 
         private static string GetDeviceId(string lastDevice)
         {
-            var request = $"http://devices.example:1972?~Plate~={lastDevice}&**GetDeviceId**";
+            var request = $"{ConfigurationManager.AppSettings["DeviceServer"]}?~Plate~={lastDevice}&**GetDeviceId**";
             var plate = HttpString.Get(request);
             return plate;
         }

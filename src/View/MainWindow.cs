@@ -75,7 +75,7 @@ namespace Manager.View
                 Tab = MainTab.SelectedIndex,
                 Text = SearchBox2.Text,
                 State = StateBox.SelectedIndex,
-                Date = DatePicker.DisplayDate,
+                Date = DatePicker.SelectedDate ?? DatePicker.DisplayDate,
                 Executor = ExecutorBox.SelectedIndex,
                 Prioritet = PrioritetBox.SelectedIndex,
                 IsDeleted = _main.SearchInDel
@@ -102,7 +102,7 @@ namespace Manager.View
                 Tab = MainTab.SelectedIndex,
                 Text = SearchBox2.Text,
                 State = StateBox.SelectedIndex,
-                Date = DatePicker.DisplayDate,
+                Date = DatePicker.SelectedDate ?? DatePicker.DisplayDate,
                 Executor = ExecutorBox.SelectedIndex,
                 Prioritet = PrioritetBox.SelectedIndex,
                 IsDeleted = _main.SearchInDel
