@@ -20,7 +20,18 @@ namespace Manager.Model
 
         public async void CheckNewVersion()
         {
-            var getVersion = await GetCurrentNumberFromServer();
+            int getVersion;
+            try
+            {
+                getVersion = await GetCurrentNumberFromServer();
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show("Возникла ошибка при попытке проверить обновление: " + e.Message,
+                    "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
+                return;
+            }
+
             if (getVersion > _currentVersion)
             {
                 if (MessageBox.Show("На сервере имеется обновление для этой программы. Загрузить и установить его?",

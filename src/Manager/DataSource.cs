@@ -1054,10 +1054,8 @@ namespace Manager.Model
                     var image = _sqlQuaratra.Select<ImageStorage>(q).FirstOrDefault();
                     if (image != null)
                     {
-                        using (MemoryStream ms = new MemoryStream(image.Content))
-                        {
-                            bitmap = new Bitmap(ms);
-                        }
+                        // GDI+ reads the stream for as long as the bitmap lives, so it stays open.
+                        bitmap = new Bitmap(new MemoryStream(image.Content));
                     }
                 }
 

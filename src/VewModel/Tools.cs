@@ -19,6 +19,8 @@ namespace Manager.VewModel
         public static void BalloonNotify(string text,int time =  5000)
         {
             var icon = new NotifyIcon() { Icon = SystemIcons.Information, BalloonTipText = text, Visible = true };
+            icon.BalloonTipClosed += (sender, e) => icon.Dispose();
+            icon.BalloonTipClicked += (sender, e) => icon.Dispose();
             icon.ShowBalloonTip(time);
         }
     }
