@@ -17,7 +17,7 @@ namespace Manager.Model
     {
         private readonly MySqlEngine _sqlEngine;
         private readonly MySqlEngine _sqlQuaratra;
-        private readonly List<Cultures> _cultureses;
+        private readonly List<Cultures> _cultures;
 
         public DataSource()
         {
@@ -25,7 +25,7 @@ namespace Manager.Model
             _sqlEngine = new MySqlEngine(str);
             _sqlEngine.GetError += (sender, s) => { MessageBox.Show(s, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error); };
 
-            _cultureses = _sqlEngine.Select<Cultures>();
+            _cultures = _sqlEngine.Select<Cultures>();
 
             str  = ConfigurationManager.ConnectionStrings["QuaratraCrm"].ConnectionString;
             _sqlQuaratra = new MySqlEngine(str);
@@ -162,20 +162,20 @@ namespace Manager.Model
                     sbText.Append("\n");
                     sbText.Append(places.FirstOrDefault(x => x.Id == request.PlaceUnload)?.Name);
                     sbText.Append("\n");
-                    sbText.Append(_cultureses.FirstOrDefault(x => x.Id == request.CultureId)?.Name);
+                    sbText.Append(_cultures.FirstOrDefault(x => x.Id == request.CultureId)?.Name);
 
                     row.Column2 = sbText.ToString();
 
-                    var sbNull = new StringBuilder();
+                    var sbDispatcher = new StringBuilder();
                     var user = users.FirstOrDefault(x => x.Id == request.DispatcherId);
                     if (user != null)
                     {
-                        sbNull.Append(user.FullName);
-                        sbNull.Append("\n");
-                        sbNull.Append(companies.FirstOrDefault(x => x.Id == user.CompanyId)?.Name);
+                        sbDispatcher.Append(user.FullName);
+                        sbDispatcher.Append("\n");
+                        sbDispatcher.Append(companies.FirstOrDefault(x => x.Id == user.CompanyId)?.Name);
                     }
 
-                    row.Column3 = sbNull.ToString();
+                    row.Column3 = sbDispatcher.ToString();
 
                     list.Add(row);
                 }
@@ -196,20 +196,20 @@ namespace Manager.Model
                     sbText.Append("\n");
                     sbText.Append(places.FirstOrDefault(x => x.Id == request.PlaceUnload)?.Name);
                     sbText.Append("\n");
-                    sbText.Append(_cultureses.FirstOrDefault(x => x.Id == request.CultureId)?.Name);
+                    sbText.Append(_cultures.FirstOrDefault(x => x.Id == request.CultureId)?.Name);
 
                     row.Column2 = sbText.ToString();
 
-                    var sbNull = new StringBuilder();
+                    var sbDispatcher = new StringBuilder();
                     var user = users.FirstOrDefault(x => x.Id == request.DispatcherId);
                     if (user != null)
                     {
-                        sbNull.Append(user.FullName);
-                        sbNull.Append("\n");
-                        sbNull.Append(companies.FirstOrDefault(x => x.Id == user.CompanyId)?.Name);
+                        sbDispatcher.Append(user.FullName);
+                        sbDispatcher.Append("\n");
+                        sbDispatcher.Append(companies.FirstOrDefault(x => x.Id == user.CompanyId)?.Name);
                     }
 
-                    row.Column3 = sbNull.ToString();
+                    row.Column3 = sbDispatcher.ToString();
 
                     list.Add(row);
                 }
@@ -472,8 +472,7 @@ namespace Manager.Model
                     q.Or($"UserName = '{text}'");
                     q.Or($"FullName ~ '{text}'");
                     q.Or($"Email ~ '{text}'");
-                    var usersTemp = _sqlEngine.Select<User>(q);
-                    users.AddRange(usersTemp);
+                    users.AddRange(_sqlEngine.Select<User>(q));
                 }
 
                 using (SqlQuery q = _sqlEngine.OpenQuery(typeof(CompanyClient)))
@@ -494,8 +493,7 @@ namespace Manager.Model
                                 q1.Or($"CompanyId = {comp}");
                             }
 
-                            var userly = _sqlEngine.Select<User>(q1);
-                            users.AddRange(userly);
+                            users.AddRange(_sqlEngine.Select<User>(q1));
                         }
                     }
                 }
@@ -997,8 +995,7 @@ namespace Manager.Model
                 using (SqlQuery q = _sqlQuaratra.OpenQuery(typeof(ClientQuaratraRequisites)))
                 {
                     q.Or($"ClientId = {clientId}");
-                    var clientQuaratraRequisitese = _sqlQuaratra.Select<ClientQuaratraRequisites>(q);
-                    return clientQuaratraRequisitese.FirstOrDefault();
+                    return _sqlQuaratra.Select<ClientQuaratraRequisites>(q).FirstOrDefault();
                 }
             });
         }
@@ -1070,8 +1067,7 @@ namespace Manager.Model
                 using (SqlQuery q = _sqlQuaratra.OpenQuery(typeof(InvoiceOkep)))
                 {
                     q.Or($"ClientId = {clientId}");
-                    var iokep = _sqlQuaratra.Select<InvoiceOkep>(q);
-                    return iokep.FirstOrDefault();
+                    return _sqlQuaratra.Select<InvoiceOkep>(q).FirstOrDefault();
                 }
             });
         }
