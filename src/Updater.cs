@@ -20,10 +20,10 @@ namespace Manager.Model
 
         public async void CheckNewVersion()
         {
-            int getVersion;
+            int serverVersion;
             try
             {
-                getVersion = await GetCurrentNumberFromServer();
+                serverVersion = await GetCurrentNumberFromServer();
             }
             catch (Exception e)
             {
@@ -32,7 +32,7 @@ namespace Manager.Model
                 return;
             }
 
-            if (getVersion > _currentVersion)
+            if (serverVersion > _currentVersion)
             {
                 if (MessageBox.Show("На сервере имеется обновление для этой программы. Загрузить и установить его?",
                         "Найдено обновление", MessageBoxButton.YesNo,
@@ -51,12 +51,12 @@ namespace Manager.Model
             {
                 try
                 {
-                    var newVersion = "master.zip";
-                    var masterVersion = "archive/";
+                    var fileName = "master.zip";
+                    var folder = "archive/";
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                     WebClient myWebClient = new WebClient();
-                    var url = _server + masterVersion + newVersion;
-                    myWebClient.DownloadFile(url, newVersion);
+                    var url = _server + folder + fileName;
+                    myWebClient.DownloadFile(url, fileName);
 
                     if (MessageBox.Show("Сейчас программа будет закрыта, чтобы продолжить процесс обновления. Потом она будет перезапущена автоматически." +
                                         "\nЛибо вы можете продолжить работу, тогда обновление устанoвится после закрытия программы." +
@@ -83,13 +83,13 @@ namespace Manager.Model
         {
             return Task.Run(() =>
             {
-                var newVersion = "version";
-                var masterVersion = "master/";
+                var fileName = "version";
+                var folder = "master/";
                 WebClient wc = new WebClient();
-                string download = _server.Replace("github", "raw.githubusercontent");
-                var url = download + masterVersion + newVersion;
-                wc.DownloadFile(url, newVersion);
-                if (!int.TryParse(File.ReadAllLines(newVersion)[0], out int result))
+                string rawServer = _server.Replace("github", "raw.githubusercontent");
+                var url = rawServer + folder + fileName;
+                wc.DownloadFile(url, fileName);
+                if (!int.TryParse(File.ReadAllLines(fileName)[0], out int result))
                     return 0;
 
                 return result;
