@@ -56,17 +56,16 @@ namespace Manager.Model
             }
         }
 
-        private static string CheckPlate(string lastDevice)
+        private static string CheckPlate(string plate)
         {
             var regex = new Regex(@"^\D\d{3}\D{2}\d{2}");
-            return !regex.IsMatch(lastDevice) ? lastDevice : GetDeviceId(lastDevice);
+            return !regex.IsMatch(plate) ? plate : GetDeviceId(plate);
         }
 
-        private static string GetDeviceId(string lastDevice)
+        private static string GetDeviceId(string plate)
         {
-            var request = $"{ConfigurationManager.AppSettings["DeviceServer"]}?~Plate~={lastDevice}&**GetDeviceId**";
-            var plate = HttpString.Get(request);
-            return plate;
+            var request = $"{ConfigurationManager.AppSettings["DeviceServer"]}?~Plate~={plate}&**GetDeviceId**";
+            return HttpString.Get(request);
         }
     }
 }
