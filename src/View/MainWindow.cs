@@ -179,25 +179,25 @@ namespace Manager.View
 
         private void TrucksShowClick(object sender, MouseButtonEventArgs e)
         {
-            var task = (sender as ListBox)?.SelectedItem;
-            if (task == null) return;
-            _main.ShowTruck((TableModel)task);
+            var truck = (sender as ListBox)?.SelectedItem;
+            if (truck == null) return;
+            _main.ShowTruck((TableModel)truck);
         }
 
         private void RequestShowClick(object sender, MouseButtonEventArgs e)
         {
-            var task = (sender as ListBox)?.SelectedItem;
-            if (task == null) return;
-            _main.ShowRequest((TableModel)task);
+            var request = (sender as ListBox)?.SelectedItem;
+            if (request == null) return;
+            _main.ShowRequest((TableModel)request);
         }
 
         
 
         private void AtpShowClic(object sender, MouseButtonEventArgs e)
         {
-            var task = (sender as ListBox)?.SelectedItem;
-            if (task == null) return;
-            _main.ShowAtp((TableModel)task);
+            var atp = (sender as ListBox)?.SelectedItem;
+            if (atp == null) return;
+            _main.ShowAtp((TableModel)atp);
         }
 
         #endregion
@@ -216,9 +216,9 @@ namespace Manager.View
 
         private void CheckShowClic(object sender, MouseButtonEventArgs e)
         {
-            var tabel = (sender as ListBox)?.SelectedItem;
-            if (tabel == null) return;
-            _main.ShowCheck((TableModel)tabel);
+            var check = (sender as ListBox)?.SelectedItem;
+            if (check == null) return;
+            _main.ShowCheck((TableModel)check);
         }
 
         private void AccreditatuinClick(object sender, MouseButtonEventArgs e)
@@ -251,9 +251,9 @@ namespace Manager.View
 
         private void UserEdit(object sender, RoutedEventArgs e)
         {
-           var temp =  (sender as Button)?.Tag;
-            if (temp != null)
-                _main.OpenUser((int) temp);
+           var userId =  (sender as Button)?.Tag;
+            if (userId != null)
+                _main.OpenUser((int) userId);
         }
 
         private void DownListClick(object sender, RoutedEventArgs e)
