@@ -130,22 +130,22 @@ namespace Manager.VewModel
 
         public void EditLoadPlace()
         {
-            var temp = new LoadPlaceEditor(_places.FirstOrDefault(x => x.Id == _request.PlaceLoad));
+            var editor = new LoadPlaceEditor(_places.FirstOrDefault(x => x.Id == _request.PlaceLoad));
 
-            if (temp.ShowDialog() == true)
+            if (editor.ShowDialog() == true)
             {
-                _places[_places.IndexOf(_places.FirstOrDefault(x => x.Id == _request.PlaceLoad))] = temp.Place;
+                _places[_places.IndexOf(_places.FirstOrDefault(x => x.Id == _request.PlaceLoad))] = editor.Place;
                 SetPositions();
             }
         }
 
         public void EditUnLoadPlace()
         {
-            var temp = new UnloadPlaceEditor(_places.FirstOrDefault(x => x.Id == _request.PlaceUnload));
+            var editor = new UnloadPlaceEditor(_places.FirstOrDefault(x => x.Id == _request.PlaceUnload));
 
-            if (temp.ShowDialog() == true)
+            if (editor.ShowDialog() == true)
             {
-                _places[_places.IndexOf(_places.FirstOrDefault(x => x.Id == _request.PlaceUnload))] = temp.Place;
+                _places[_places.IndexOf(_places.FirstOrDefault(x => x.Id == _request.PlaceUnload))] = editor.Place;
                 SetPositions();
             }
         }
