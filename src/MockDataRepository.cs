@@ -8,13 +8,13 @@ namespace Manager.Model
     {
         public List<TableModel> GetTasks()
         {
-            List<TableModel> TaskData = new List<TableModel>();
+            List<TableModel> taskData = new List<TableModel>();
 
-            TaskData.Add(new TableModel() { Column1 = DateTime.Today.ToShortDateString() + "\nприориет 1", Column2 = "Задача №1", Index = 0 });
-            TaskData.Add(new TableModel() { Column1 = DateTime.Today.AddDays(1).ToShortDateString() + "\nприориет 2", Column2 = "Задача №2", Index = 1 });
-            TaskData.Add(new TableModel() { Column1 = DateTime.Today.AddDays(2).ToShortDateString() + "\nприориет 3", Column2 = "Задача №3", Index = 2 });
+            taskData.Add(new TableModel() { Column1 = DateTime.Today.ToShortDateString() + "\nприориет 1", Column2 = "Задача №1", Index = 0 });
+            taskData.Add(new TableModel() { Column1 = DateTime.Today.AddDays(1).ToShortDateString() + "\nприориет 2", Column2 = "Задача №2", Index = 1 });
+            taskData.Add(new TableModel() { Column1 = DateTime.Today.AddDays(2).ToShortDateString() + "\nприориет 3", Column2 = "Задача №3", Index = 2 });
 
-            return TaskData;
+            return taskData;
 
         }
 
