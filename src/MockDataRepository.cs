@@ -83,7 +83,7 @@ namespace Manager.Model
                 {
                     new TableModel{Column1="18.03.2018", Column2 = "Водитель", Column3="Иванов Иван Иванович", Column4="+7(900)000-00-00", Index = 0},
                     new TableModel{Column1="18.03.2018", Column2 = "Автомобиль", Column3="Е234ЕЕ23", Column4="+7(900)000-00-00", Index = 1},
-                    new TableModel{Column1="19.03.2018", Column2 = "Прицеп", Column3="AH733123", Column4="+7(900)000-00-00"},
+                    new TableModel{Column1="19.03.2018", Column2 = "Прицеп", Column3="AH733123", Column4="+7(900)000-00-00", Index = 2},
                 };
             });
         }

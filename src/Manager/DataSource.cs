@@ -265,7 +265,10 @@ namespace Manager.Model
         {
             return await Task.Run(() =>
             {
-                return _sqlQuaratra.Count(_sqlQuaratra.OpenQuery(typeof(ClientQuaratra)));
+                using (SqlQuery q = _sqlQuaratra.OpenQuery(typeof(ClientQuaratra)))
+                {
+                    return _sqlQuaratra.Count(q);
+                }
             });
         }
 

@@ -275,9 +275,9 @@ namespace Manager.VewModel
 
             var folder = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\');
             var script = $"Wait-Process -Id {Environment.ProcessId} -ErrorAction SilentlyContinue; " +
-                         $"Expand-Archive -Force '{Path.GetFullPath("master.zip")}' '{folder}'";
+                         $"Expand-Archive -Force '{Path.GetFullPath("master.zip").Replace("'", "''")}' '{folder.Replace("'", "''")}'";
             if (_restartAfterUpdate)
-                script += $"; Start-Process '{Environment.ProcessPath}'";
+                script += $"; Start-Process '{Environment.ProcessPath.Replace("'", "''")}'";
             Process.Start(new ProcessStartInfo("powershell", $"-NoProfile -Command \"{script}\"") { CreateNoWindow = true });
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -124,7 +125,15 @@ namespace Manager.VewModel
 
         public async void Save()
         {
-           await _dataSource.Update(_places);
+            try
+            {
+                await _dataSource.Update(_places);
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show("Не удалось сохранить изменения:\n" + e.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
             MessageBox.Show("Изменения сохранены", "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
         }
 

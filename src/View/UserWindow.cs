@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using Manager.Model;
 using Manager.Model.SqlTables;
@@ -28,10 +29,18 @@ namespace Manager.View
 
         private async void SaveClick(object sender, RoutedEventArgs e)
         {
-            var company = await _dataSource.GetCompany(CompanyBox.SelectedItem as string);
-            if (company != null)
-                _user.CompanyId = company.Id;
-            await _dataSource.Save(_user);
+            try
+            {
+                var company = await _dataSource.GetCompany(CompanyBox.SelectedItem as string);
+                if (company != null)
+                    _user.CompanyId = company.Id;
+                await _dataSource.Save(_user);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Не удалось сохранить пользователя:\n" + ex.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
             DialogResult = true;
         }
     }

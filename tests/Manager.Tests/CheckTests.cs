@@ -64,5 +64,12 @@ namespace Manager.Tests
             Assert.Contains(main.CheckTableData, r => r.Column3 == waiting.Plate);
             Assert.All(main.CheckTableData, r => Assert.True(r.IsWait));
         }
+
+        [Fact]
+        public async Task MockCheckRowsEachHaveTheirOwnIndex()
+        {
+            var rows = await new MockDataRepository().GetCheck();
+            Assert.Equal(Enumerable.Range(0, rows.Count), rows.Select(r => r.Index));
+        }
     }
 }
