@@ -274,10 +274,11 @@ namespace Manager.VewModel
                 return;
 
             var folder = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\');
+            static string Quoted(string path) => $"'{path.Replace("'", "''")}'";
             var script = $"Wait-Process -Id {Environment.ProcessId} -ErrorAction SilentlyContinue; " +
-                         $"Expand-Archive -Force '{Path.GetFullPath("master.zip").Replace("'", "''")}' '{folder.Replace("'", "''")}'";
+                         $"Expand-Archive -Force {Quoted(Path.GetFullPath("master.zip"))} {Quoted(folder)}";
             if (_restartAfterUpdate)
-                script += $"; Start-Process '{Environment.ProcessPath.Replace("'", "''")}'";
+                script += $"; Start-Process {Quoted(Environment.ProcessPath)}";
             Process.Start(new ProcessStartInfo("powershell", $"-NoProfile -Command \"{script}\"") { CreateNoWindow = true });
         }
 
